@@ -11,3 +11,12 @@ public class Bomb : GamePiece
 
     public bool isDoubleExplosing;
 }
+
+public enum BombType
+{
+    None,
+    Column,
+    Row,
+    Color,
+    Star
+}

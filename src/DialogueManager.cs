@@ -48,8 +48,8 @@ public class DialogueManager : MonoBehaviour
 	public GameObject tactileButton;
 
 	/// <summary>
-	/// Set to true while a tap is awaited. The routine only moves on once something outside it sets
-	/// this back to false.
+	/// Set to true while a tap is awaited. The routine only moves on once the tap button
+	/// (DialogueSuivant) sets this back to false.
 	/// </summary>
 	public bool isWaiting;
 	public string herosName;
@@ -244,4 +244,18 @@ public class DialogueManager : MonoBehaviour
 			}
 		}	
 	}
+
+	/// <summary>
+	/// The tap button: the dialogue goes on.
+	/// </summary>
+	public void DialogueSuivant ()
+	{
+		isWaiting = false;
+	}
+}
+
+public enum quiParle
+{
+    Caca,
+    Papi
 }

@@ -29,6 +29,7 @@ public class Intro : Singleton<Intro>
     public bool isWaiting;
     public string herosName;
     public string cacaName;
+    int nameCount;
 
     /// <summary>
     /// Every dialogue window starts hidden so that nothing shows before the fades finish; the
@@ -173,8 +174,7 @@ public class Intro : Singleton<Intro>
 
         yield return new WaitForSeconds(2f);
 
-        // Blocks until something outside this routine clears isWaiting, presumably after filling
-        // in herosName; if nothing clears it, the intro never continues.
+        // Blocks until the name window's button (ValiderNom) fills in herosName and clears isWaiting.
         isWaiting = true;
         while (isWaiting)
         {
@@ -366,5 +366,24 @@ public class Intro : Singleton<Intro>
         // its own cases.
         PlayerPrefs.SetInt("SceneToLoad", -2);
         SceneManager.LoadScene("LoadingScreen");
+    }
+
+    /// <summary>
+    /// The name window's button: the first name typed is the hero's, the second the creature's.
+    /// </summary>
+    public void ValiderNom()
+    {
+        if (isWaiting)
+        {
+            if (nameCount++ == 0)
+            {
+                herosName = inputField.text;
+            }
+            else
+            {
+                cacaName = inputField.text;
+            }
+            isWaiting = false;
+        }
     }
 }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The map's particles.
+/// </summary>
+public class ParticleManager : MonoBehaviour
+{
+}
