@@ -163,7 +163,8 @@ public class MessageWindow : MonoBehaviour
 
     /// <summary>
     /// The new character in the character selection, with the stars it took, or the gift when it
-    /// is the calendar's present.
+    /// is the calendar's present. A map's star total is more than the stars sprites show: the
+    /// text gives it.
     /// </summary>
     public void UnlockCharacterMessage(string characterName, int stars, bool cadeau)
     {
@@ -171,8 +172,14 @@ public class MessageWindow : MonoBehaviour
         if (cadeau)
         {
             text = "Surprise ! " + characterName + " sort du calendrier et te rejoint !";
+            stars = -1;
         }
-        ShowWindow("Nouveau personnage !", null, text, "Super !", cadeau ? -1 : stars, cadeau, true);
+        else if (stars >= starsSprite.Length)
+        {
+            text = stars + " étoiles ! " + text;
+            stars = -1;
+        }
+        ShowWindow("Nouveau personnage !", null, text, "Super !", stars, cadeau, true);
     }
 
     /// <summary>
