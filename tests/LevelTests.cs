@@ -250,6 +250,38 @@ public class LevelTests : World
         Assert.Equal(scored ? "OK" : "", PlayerPrefs.GetString("26_Open"));
     }
 
+    [Fact]
+    public void TutorialComesFirstThenAWonLevelUnlocksItsCharacter()
+    {
+        PlayerPrefs.SetInt("CharacterToUnlock", 4);
+        LevelGoalScored goal = Level<LevelGoalScored>();
+        goal.scoreGoals = new[] { 100, 200, 5000 };
+        Tuto tuto = game.gameObject.AddComponent<Tuto>();
+        tuto.tutoName = "Tuto03";
+        tuto.tutoPages = new[] { new Tuto.TutoPage { tutoTexte = "Aligne trois cacas !", tutoBouton = "OK" } };
+        Add<CharacterUnlock>().scoreToUnlock = 2;
+        MessageWindow window = ui.messageWindow;
+        Play(0.5f);
+        Assert.Equal("Aligne trois cacas !", window.messageText.text);
+        Assert.False(board.m_playerInputEnabled);
+
+        Click(window.buttonTwo);
+        Engine.Run(0.1f);
+        Assert.Equal("OK", PlayerPrefs.GetString("Tuto03"));
+        Assert.True(board.m_playerInputEnabled);
+
+        board.DestroyTenRandomPieces();
+        Engine.Run(0.5f);
+        Assert.Equal("OK", PlayerPrefs.GetString("Character4"));
+        Assert.Equal("Nouveau personnage !", window.titleText.text);
+        Assert.Same(window.starsSprite[2], window.starsImage.sprite);
+        Engine.Run(1f);
+        Assert.Null(SceneManager.GetActiveScene().name);
+        Click(window.buttonTwo);
+        Engine.Run(1f);
+        Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
+    }
+
     Gift GiftLevel(string saved)
     {
         PlayerPrefs.SetString("Gift", "OK");
