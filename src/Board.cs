@@ -196,17 +196,19 @@ public class Board : MonoBehaviour
 
     public void AddThreeMoves()
     {
-        if (GetLevelGoal() != null)
+        LevelGoal levelGoal = GetLevelGoal();
+        if (levelGoal != null)
         {
-            GetLevelGoal().movesLeft += 3;
+            levelGoal.movesLeft += 3;
         }
     }
 
     public void AddFiveSecondes()
     {
-        if (GetLevelGoal() != null)
+        LevelGoal levelGoal = GetLevelGoal();
+        if (levelGoal != null)
         {
-            GetLevelGoal().timeLeft += 5;
+            levelGoal.timeLeft += 5;
         }
     }
 

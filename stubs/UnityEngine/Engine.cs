@@ -98,15 +98,11 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject gameObject in s_objects.ToList())
-            {
-                Object.Destroy(gameObject);
-            }
+            LoadScene(null);
             s_routines.Clear();
             s_time = 0;
             Time.time = 0;
             Time.deltaTime = 0;
-            SceneManager.s_activeScene = null;
         }
 
         internal static void LoadScene(string sceneName)
