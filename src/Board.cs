@@ -93,6 +93,7 @@ public class Board : MonoBehaviour
     IEnumerator ClearAndRefillRoutine(List<GamePiece> pieces)
     {
         isFinished = false;
+        PlayerPrefs.SetInt("Stats_Cacas", PlayerPrefs.GetInt("Stats_Cacas") + pieces.Count);
         foreach (GamePiece piece in pieces)
         {
             if (ScoreManager.Instance != null)
@@ -217,6 +218,7 @@ public class Board : MonoBehaviour
     /// </summary>
     public void ShuffleBonus()
     {
+        PlayerPrefs.SetString("TropheeShuffle", "OK");
         StartCoroutine(ShuffleBoardRoutine());
     }
 

@@ -78,8 +78,11 @@ public class GameManager : Singleton<GameManager>
         m_isWinner = m_levelGoal.IsWinner();
         m_board.m_playerInputEnabled = false;
 
+        PlayerPrefs.SetInt("Stats_Parties", PlayerPrefs.GetInt("Stats_Parties") + 1);
+
         if (m_isWinner)
         {
+            PlayerPrefs.SetInt("TropheeWin", PlayerPrefs.GetInt("TropheeWin") + 1);
             int score = ScoreManager.Instance != null ? ScoreManager.Instance.CurrentScore : 0;
             m_levelGoal.UpdateScoreStars(score);
 

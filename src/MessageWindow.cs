@@ -35,11 +35,13 @@ public class MessageWindow : MonoBehaviour
     public GameObject characterSelection;
 
     /// <summary>
-    /// Set by whoever shows an unlock window, cleared when the window closes; the others wait on it
-    /// so that only one shows at a time.
+    /// Set by whoever shows an unlock window or a tutorial page, cleared when the window closes;
+    /// the others wait on it so that only one shows at a time.
     /// </summary>
     public bool isWaitingForUnlockWindow;
     public bool isOpen;
+
+    bool m_showsGift;
 
     /// <summary>
     /// stars is -1 for none. The listeners of buttons one and two are the caller's.
@@ -68,10 +70,12 @@ public class MessageWindow : MonoBehaviour
                 starsImage.sprite = starsSprite[stars];
             }
         }
-        if (giftUI != null)
+        // A window without a gift leaves the level's gift sign as it was
+        if (giftUI != null && showGift)
         {
-            giftUI.SetActive(showGift);
+            giftUI.SetActive(true);
         }
+        m_showsGift = showGift;
         if (characterSelection != null)
         {
             characterSelection.SetActive(showCharacterSelection);
@@ -152,6 +156,10 @@ public class MessageWindow : MonoBehaviour
     {
         isOpen = false;
         isWaitingForUnlockWindow = false;
+        if (giftUI != null && m_showsGift)
+        {
+            giftUI.SetActive(false);
+        }
         PlayAnimation("menuDisappears");
         Fade(false);
     }

@@ -80,6 +80,13 @@ public class Tuto : MonoBehaviour
 					// The flag is set before showing the page. Only PageSuivante clears it, which
 					// moves to the next page.
 					isWaiting = true;
+					// Like the unlock windows, the page waits for the window to be free and holds
+					// it until its button is pressed.
+					while (messageWindow.isWaitingForUnlockWindow == true)
+					{
+						yield return null;
+					}
+					messageWindow.isWaitingForUnlockWindow = true;
 					messageWindow.ShowTutoPage(tutoTitre, tutoPage.tutoImage, tutoPage.tutoTexte, tutoPage.tutoBouton, tutoPage.levelImage);
 
 					while (isWaiting == true)

@@ -190,6 +190,7 @@ public class LevelTests : World
         Assert.NotEmpty(moved);
         Assert.Equal(2, before.OfType<Bomb>().Count());
         Assert.DoesNotContain(moved, p => p is Bomb);
+        Assert.Equal("OK", PlayerPrefs.GetString("TropheeShuffle"));
     }
 
     [Theory]
@@ -248,6 +249,7 @@ public class LevelTests : World
         Assert.Equal(niveau25, PlayerPrefs.GetString("Niveau25"));
         Assert.Equal(scored ? 200 : 0, PlayerPrefs.GetInt("25_Score"));
         Assert.Equal(scored ? "OK" : "", PlayerPrefs.GetString("26_Open"));
+        Assert.Equal(scored ? "1 1 10" : "1 0 0", PlayerPrefs.GetInt("Stats_Parties") + " " + PlayerPrefs.GetInt("TropheeWin") + " " + PlayerPrefs.GetInt("Stats_Cacas"));
     }
 
     [Fact]
@@ -287,18 +289,17 @@ public class LevelTests : World
         PlayerPrefs.SetString("Gift", "OK");
         PlayerPrefs.SetString("3_Gift", saved);
         Level<LevelGoalScored>();
-        ui.messageWindow.giftUI = Child("GiftUI", ui.messageWindow.gameObject);
         ui.messageWindow.giftUI.AddComponent<Animation>();
-        Gift gift = game.gameObject.AddComponent<Gift>();
-        Play(0.1f);
-        return gift;
+        return game.gameObject.AddComponent<Gift>();
     }
 
     [Fact]
-    public void SavedGiftShowsAtTheStartAndNoMoreGiftsCome()
+    public void SavedGiftShowsAtTheStartAndStaysThroughTheBonusMessageAndNoMoreGiftsCome()
     {
         Gift gift = GiftLevel("OK");
+        UseBonus(BonusButton(8));
         Assert.True(ui.messageWindow.giftUI.activeSelf);
+        Assert.False(ui.messageWindow.isOpen);
         Assert.False(gift.giftModeEnabled);
     }
 
@@ -308,6 +309,7 @@ public class LevelTests : World
     public void GiftIsSavedOnAWinOnly(bool win, string saved)
     {
         Gift gift = GiftLevel("");
+        Play(0.1f);
         GameObject giftUI = ui.messageWindow.giftUI;
         Assert.False(giftUI.activeSelf);
         Assert.True(gift.giftModeEnabled);

@@ -332,8 +332,10 @@ public class MapTests : World
         Assert.Equal(unlocked ? 4 : 0, PlayerPrefs.GetInt("CharacterLevel"));
         Assert.Equal(2, PlayerPrefs.GetInt("Character"));
         Assert.Equal(unlocked, window.isWaitingForUnlockWindow);
+        Assert.Equal(type == CharacterUnlock.UnlockType.Date, window.giftUI.activeSelf);
         Click(window.buttonTwo);
         Assert.False(window.isWaitingForUnlockWindow);
+        Assert.False(window.giftUI.activeSelf);
     }
 
     [Fact]
@@ -361,30 +363,42 @@ public class MapTests : World
     }
 
     [Fact]
-    public void MapTutorialShowsItsPagesOneAfterAnotherThenIsSaved()
+    public void MapTutorialShowsItsPagesOneAfterAnotherThenIsSavedWithADateMessageBetween()
     {
         PlayerPrefs.SetString("CharacterName", "Bouboule");
         MapScene();
         Tuto tuto = map.gameObject.AddComponent<Tuto>();
-        tuto.tutoName = "TutoMap";
+        tuto.tutoName = "Tuto01";
         tuto.tutoTitre = "CharacterName";
         tuto.tutoPages = new[]
         {
+            new Tuto.TutoPage { tutoTexte = "Voici le calendrier de Papi.", tutoBouton = "Suite" },
             new Tuto.TutoPage { tutoTexte = "Touche un niveau.", tutoBouton = "Suite" },
             new Tuto.TutoPage { tutoTexte = "Choisis ton perso.", tutoBouton = "Compris !" },
         };
-        Begin(seconds: 0.4f);
+        MapMessage message = Add<MapMessage>();
+        message.nameMessage = "Decembre";
+        message.titreMessage = "Décembre !";
+        message.textMessage = "Le calendrier s'ouvre.";
+        message.unlockType = MapMessage.UnlockType.Date;
+        message.scoreToUnlock = 1201;
+        Begin(1201, 0.8f);
 
-        foreach (Tuto.TutoPage page in tuto.tutoPages)
+        // The message comes after the first page, between pages or after the last, never over one
+        string shown = "";
+        while (window.isOpen)
         {
-            Assert.Equal("", PlayerPrefs.GetString("TutoMap"));
-            Assert.Equal("Bouboule :", window.titleText.text);
-            Assert.Equal(page.tutoTexte, window.messageText.text);
-            Assert.Equal(page.tutoBouton, Label(window.buttonTwo));
+            Assert.Equal("", PlayerPrefs.GetString("Tuto01"));
+            shown += window.titleText.text + " " + window.messageText.text + " " + Label(window.buttonTwo) + "|";
             Click(window.buttonTwo);
             Engine.Run(0.1f);
         }
+        string dateMessage = "Décembre ! Le calendrier s'ouvre. Super !|";
+        Assert.StartsWith("Bouboule : Voici le calendrier de Papi. Suite|", shown);
+        Assert.Contains(dateMessage, shown);
+        Assert.Equal("Bouboule : Voici le calendrier de Papi. Suite|Bouboule : Touche un niveau. Suite|Bouboule : Choisis ton perso. Compris !|", shown.Replace(dateMessage, ""));
         Assert.False(window.isOpen);
-        Assert.Equal("OK", PlayerPrefs.GetString("TutoMap"));
+        Assert.Equal("OK", PlayerPrefs.GetString("Tuto01"));
+        Assert.Equal("OK", PlayerPrefs.GetString("Decembre"));
     }
 }

@@ -84,6 +84,8 @@ public abstract class World
         window.messageText2 = Add<Text>("Message2", window.gameObject);
         window.starsImage = Add<Image>("Stars", window.gameObject);
         window.starsSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+        window.giftUI = Child("GiftUI", window.gameObject);
+        window.giftUI.SetActive(false);
         ui.messageWindow = window;
         ui.screenFader = Fader("ScreenFader");
         ui.enterFader = Fader("EnterFader");
