@@ -168,7 +168,8 @@ public class LevelMap : MonoBehaviour {
 	/// </summary>
 	IEnumerator OpenNewLevel () {
 		m_button.interactable = false;
-		GetComponentInChildren<Text> ().gameObject.SetActive (false);
+		GameObject label = GetComponentInChildren<Text> ().gameObject;
+		label.SetActive (false);
 		yield return new WaitForSeconds(1f);
 		if (SoundManager.Instance != null) {
 			SoundManager.Instance.PlayWinSound(5);
@@ -178,6 +179,7 @@ public class LevelMap : MonoBehaviour {
 			yield return new WaitForSeconds(1f);
 		}
 		m_button.interactable = true;
+		label.SetActive (true);
 		PlayerPrefs.SetInt ("OpenLevel", 0);
 	}
 		

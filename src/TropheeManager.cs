@@ -293,6 +293,7 @@ public class TropheeManager : Singleton<TropheeManager>
                 Button button = b.GetComponent<Button>();
                 if (button != null)
                 {
+                    button.onClick.RemoveListener(b.TropheeSelect);
                     button.onClick.AddListener(b.TropheeSelect);
                 }
             }

@@ -105,6 +105,7 @@ public class Tuto : MonoBehaviour
 
 		// Saved only after the last page, so leaving mid-tutorial shows it again next time.
 		PlayerPrefs.SetString(tutoName, "OK");
+		alreadyDone = !alwaysShowMessage;
 	}
 
 	public void PageSuivante ()

@@ -12,6 +12,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
 
+        public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
+
         public void RemoveAllListeners() { m_listeners.Clear(); }
 
         public void Invoke()
