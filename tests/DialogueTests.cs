@@ -6,7 +6,7 @@ using Xunit;
 using L = DialogueManager.Dialogues;
 
 /// <summary>
-/// Jobs 2 (home dialogue), 3 (intro), 4 and 5 (Papi's house).
+/// The home dialogue, the intro and Papi's house.
 /// </summary>
 public class DialogueTests : World
 {

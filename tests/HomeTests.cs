@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 (home screen), 17 (diploma) and 18 (LucyBonus, RotateFlareHolder).
+/// The home screen, the diploma, LucyBonus and RotateFlareHolder.
 /// </summary>
 public class HomeTests : World
 {

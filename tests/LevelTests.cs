@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 11 (character bonus), 12 (shuffle), 13 (level goals and the level's end), 14 (gift mode)
-/// and 15 (trophies).
+/// The character bonus, the shuffle, the level goals and the level's end, gift mode and the
+/// trophies.
 /// </summary>
 public class LevelTests : World
 {

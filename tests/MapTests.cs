@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 6 (map), 7 (level buttons and window), 8 (one-time messages), 9 (character unlocks),
-/// 10 (character selection) and 16 (tutorial pages), through the map's shared message window.
+/// The map, its level buttons and window, one-time messages, character unlocks, the character
+/// selection and the tutorial pages, through the map's shared message window.
 /// </summary>
 public class MapTests : World
 {
