@@ -93,7 +93,7 @@ public class Gift : MonoBehaviour
 	private bool CanAddGift ()
 	{
 		// Random.Range with floats can return either bound, so a probability of 0 can still pass.
-		return Random.Range (0.0F, 1.0F) <= giftProbability && giftPrefab != null && giftModeEnabled == true ? true : false;
+		return Random.Range (0.0F, 1.0F) <= giftProbability && giftPrefab != null && giftModeEnabled == true;
 	}
 	
 	/// <summary>

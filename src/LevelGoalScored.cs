@@ -17,7 +17,7 @@ public class LevelGoalScored : LevelGoal
 	/// </summary>
 	public override bool IsWinner ()
 	{
-		return ScoreManager.Instance != null && ScoreManager.Instance.CurrentScore >= levelGoalValue ? true : false;
+		return ScoreManager.Instance != null && ScoreManager.Instance.CurrentScore >= levelGoalValue;
 	}
 	
 	/// <summary>
@@ -34,7 +34,7 @@ public class LevelGoalScored : LevelGoal
 			}
 			
 			//Return true if there are no more moves
-			return movesLeft == 0 ? true : false;
+			return movesLeft == 0;
 		}
 		
 		return false;

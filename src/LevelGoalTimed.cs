@@ -24,7 +24,7 @@ public class LevelGoalTimed : LevelGoal
 	/// </summary>
 	public override bool IsWinner ()
 	{
-		return ScoreManager.Instance != null && ScoreManager.Instance.CurrentScore >= levelGoalValue ? true : false;
+		return ScoreManager.Instance != null && ScoreManager.Instance.CurrentScore >= levelGoalValue;
 	}
 	
 	/// <summary>
@@ -36,7 +36,7 @@ public class LevelGoalTimed : LevelGoal
 			// Reaching the score early does not end the level; only an expired timer on a settled
 			// board does.
 			if (board.isFinished && board.m_playerInputEnabled) {
-				return timeLeft <= 0 ? true : false;
+				return timeLeft <= 0;
 			}
 			
 			return false;

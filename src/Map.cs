@@ -186,8 +186,6 @@ public class Map : Singleton<Map> {
 		// Etoiles obtenues
 		totalStars = 0;
 
-		totalStars = 0;
-
 		// Levels 0 through nombreDeNiveaux are summed, level 0 included.
 		for (int i = 0; i < nombreDeNiveaux + 1; i++) {
 			totalStars = totalStars + PlayerPrefs.GetInt (i + "_Stars");
@@ -203,7 +201,7 @@ public class Map : Singleton<Map> {
 		}
 
 		if (starsText != null) {
-			starsText.text = (totalStars + "/ " + maxJour * 3).ToString (); // Affichage
+			starsText.text = totalStars + "/ " + maxJour * 3; // Affichage
 		}
 
 
@@ -224,7 +222,7 @@ public class Map : Singleton<Map> {
 			}
 
 			if (giftText != null) {
-				giftText.text = (totalGift + "/ " + maxJour).ToString ();
+				giftText.text = totalGift + "/ " + maxJour;
 			}
 		}
 
@@ -245,9 +243,6 @@ public class Map : Singleton<Map> {
 	}
 
 	public void ShowBestScores () {
-		// This is the same list, not a copy, so sorting reorders BestScores itself.
-		List<BestScore> tempScores = BestScores;
-
 		if (UIManager.Instance.screenFader != null && meilleursScores != null) {
 			meilleursScores.SetActive (true);
 			if (meilleursScoresAnim != null) {
@@ -263,12 +258,12 @@ public class Map : Singleton<Map> {
 			int increaseSizeChar = 60;
 
 			if (tri) {
-				tempScores.Sort (SortByScore);
+				BestScores.Sort (SortByScore);
 			} else {
-				tempScores.Sort (SortByNiveau);
+				BestScores.Sort (SortByNiveau);
 			}
 
-			foreach (BestScore B in tempScores) { 
+			foreach (BestScore B in BestScores) { 
 				if (B.Score > 0) {
 					increaseSize = increaseSize + increaseSizeChar;
 					scoresList = scoresList + B.Level + " : " + B.Score + "\n";
