@@ -20,7 +20,7 @@ public class CharacterUnlock : MonoBehaviour
     private MessageWindow messageWindow;
     private CharacterSelection characterSelection;
 
-    bool bonjour = true;
+    bool beforeTutoIntro = true;
 
     public enum UnlockType
     {
@@ -38,7 +38,7 @@ public class CharacterUnlock : MonoBehaviour
         // Map unlocks stay off until "TutoIntro" has been saved as "OK".
         if (PlayerPrefs.GetString("TutoIntro") == "OK")
         {
-            bonjour = false;
+            beforeTutoIntro = false;
         }
 
         if (UIManager.Instance != null && UIManager.Instance.messageWindow != null)
@@ -113,7 +113,7 @@ public class CharacterUnlock : MonoBehaviour
     }
     public void TryToUnlockCharacterOnMap()
     {
-        if (bonjour == false)
+        if (beforeTutoIntro == false)
         {
             StartCoroutine(TryToUnlockCharacterOnMapRoutine());
         }

@@ -49,10 +49,10 @@ public class LevelMap : MonoBehaviour {
 
 		// Level 25 swaps to the Christmas tree sprite once the "ChezPapi01" flag is saved.
 		if (levelNumber == 25) {
-			Image sprite = GetComponent<Image> ();
-			if (Map.Instance != null && sprite != null && LevelManager.Instance != null) {
+			Image image = GetComponent<Image> ();
+			if (Map.Instance != null && image != null && LevelManager.Instance != null) {
 				if (PlayerPrefs.GetString ("ChezPapi01") == "OK") {
-					sprite.sprite = LevelManager.Instance.sapinNoel;
+					image.sprite = LevelManager.Instance.sapinNoel;
 				}
 			}
 		}
@@ -309,7 +309,7 @@ public class LevelMap : MonoBehaviour {
 	/// The scene number is handed over through "SceneToLoad" and read by LoadingScreen. Nothing
 	/// loads when messageWindow is null.
 	/// </summary>
-	IEnumerator StartLevelRoutine (int levelName) {
+	IEnumerator StartLevelRoutine (int sceneToLoad) {
 
 		// On fade la musique
 		if (SoundManager.Instance != null) {
@@ -333,7 +333,7 @@ public class LevelMap : MonoBehaviour {
 				yield return new WaitForSeconds(timeToFade);
 			}
 
-			PlayerPrefs.SetInt ("SceneToLoad", levelName);
+			PlayerPrefs.SetInt ("SceneToLoad", sceneToLoad);
 			SceneManager.LoadScene ("LoadingScreen");
 		}
 	}

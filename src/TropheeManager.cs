@@ -207,11 +207,11 @@ public class TropheeManager : Singleton<TropheeManager>
             if (tropheeButtonList[i] != null)
             {
                 TropheeButton b = tropheeButtonList[i];
-                Trophee g = tropheeList[i];
+                Trophee trophee = tropheeList[i];
 
-                if (b.tropheeImage != null && g.tropheeSprite != null)
+                if (b.tropheeImage != null && trophee.tropheeSprite != null)
 			    {
-					if (g.alreadyUnlocked == false)
+					if (trophee.alreadyUnlocked == false)
 					{
 						// Locked trophies are drawn grey and half transparent. Unlocked ones are
 						// drawn at full colour.
@@ -222,11 +222,11 @@ public class TropheeManager : Singleton<TropheeManager>
 						b.tropheeImage.color = new Color32(255, 255, 255, 255);
 					}
 			
-					b.tropheeImage.sprite = g.tropheeSprite;
+					b.tropheeImage.sprite = trophee.tropheeSprite;
 			
 					// The mystery sprite replaces the real one only while the trophy is locked and
 					// a mystery sprite is assigned.
-					if (g.tropheeMystere == true && g.alreadyUnlocked == false && mystereSprite != null)
+					if (trophee.tropheeMystere == true && trophee.alreadyUnlocked == false && mystereSprite != null)
 					{
 						b.tropheeImage.sprite = mystereSprite;
 					}
@@ -234,12 +234,12 @@ public class TropheeManager : Singleton<TropheeManager>
 
                 if (b.imageOK != null)
                 {
-                    b.imageOK.SetActive(g.alreadyUnlocked);
+                    b.imageOK.SetActive(trophee.alreadyUnlocked);
                 }
                 
                 if (b.tropheeBack != null)
                 {
-                    b.tropheeBack.SetActive(g.alreadyUnlocked);
+                    b.tropheeBack.SetActive(trophee.alreadyUnlocked);
                 }
 
                 // Trophy 1 is the selection shown by default. Every other button's selection panel
@@ -257,16 +257,16 @@ public class TropheeManager : Singleton<TropheeManager>
                     }
                     if (b.tropheeSelectName != null)
                     {
-                        b.tropheeSelectName.text = g.tropheeName;
+                        b.tropheeSelectName.text = trophee.tropheeName;
                     }
                     if (b.tropheeSelectDescripion != null)
                     {
-                        b.tropheeSelectDescripion.text = g.tropheeDescription;
+                        b.tropheeSelectDescripion.text = trophee.tropheeDescription;
                     }
                     
                     // At this point the progress label depends only on valeurMax. The unlocked and
                     // mystery checks are applied only in TropheeSelect.
-                    if (g.valeurMax == 0)
+                    if (trophee.valeurMax == 0)
                     {
                         if (b.tropheeSelectValeur != null)
                         {
@@ -278,7 +278,7 @@ public class TropheeManager : Singleton<TropheeManager>
                         if (b.tropheeSelectValeur != null)
                         {
                             b.tropheeSelectValeur.gameObject.SetActive(true);
-                            b.tropheeSelectValeur.text = g.valeurNow + " / " + g.valeurMax;
+                            b.tropheeSelectValeur.text = trophee.valeurNow + " / " + trophee.valeurMax;
                         }
 					}
                 }
@@ -319,7 +319,7 @@ public class TropheeManager : Singleton<TropheeManager>
 
                     if (b.tropheeNumber == i)
                     {
-                        Trophee g = tropheeList[i];
+                        Trophee trophee = tropheeList[i];
 
                         if (b.tropheeSelect != null)
                         {
@@ -341,13 +341,13 @@ public class TropheeManager : Singleton<TropheeManager>
                         }
                         if (b.tropheeSelectName != null)
                         {
-                            b.tropheeSelectName.text = g.tropheeName;
+                            b.tropheeSelectName.text = trophee.tropheeName;
                         }
                         if (b.tropheeSelectDescripion != null)
                         {
-                            b.tropheeSelectDescripion.text = g.tropheeDescription;
+                            b.tropheeSelectDescripion.text = trophee.tropheeDescription;
 						
-						    if (g.tropheeMystere == true && g.alreadyUnlocked == false)
+						    if (trophee.tropheeMystere == true && trophee.alreadyUnlocked == false)
 						    {
 						    	b.tropheeSelectDescripion.text = "Trophée Mystère...";
 						    }
@@ -355,7 +355,7 @@ public class TropheeManager : Singleton<TropheeManager>
                         
                         // Progress is hidden when there is no counter, when the trophy is already
                         // unlocked, or when it is a locked mystery trophy.
-                        if (g.valeurMax == 0 || g.alreadyUnlocked == true)
+                        if (trophee.valeurMax == 0 || trophee.alreadyUnlocked == true)
                         {
                             if (b.tropheeSelectValeur != null)
                             {
@@ -367,9 +367,9 @@ public class TropheeManager : Singleton<TropheeManager>
                             if (b.tropheeSelectValeur != null)
                             {
                                 b.tropheeSelectValeur.gameObject.SetActive(true);
-                                b.tropheeSelectValeur.text = g.valeurNow + " / " + g.valeurMax;
+                                b.tropheeSelectValeur.text = trophee.valeurNow + " / " + trophee.valeurMax;
 							
-							    if (g.tropheeMystere == true && g.alreadyUnlocked == false)
+							    if (trophee.tropheeMystere == true && trophee.alreadyUnlocked == false)
 							    {
 							    	b.tropheeSelectValeur.gameObject.SetActive(false);
 							    }
@@ -596,7 +596,7 @@ public class TropheeManager : Singleton<TropheeManager>
                             }                    
                             case 16:
                             {
-                                // This unlocks only at exactly level 10.
+                                // This unlocks only while character 10 is the level character.
                                 if (PlayerPrefs.GetInt("CharacterLevel") == 10)
                                 {
                                     unlockTrophee = true;
@@ -669,12 +669,12 @@ public class TropheeManager : Singleton<TropheeManager>
         {
             if (GameManager.Instance != null)
             {
-                // Trophy 5 counts games finished with character level 0.
+                // Trophy 5 counts games finished with character 0.
                 if (PlayerPrefs.GetInt("CharacterLevel") == 0)
                 {
-                    int tropheeNumber = PlayerPrefs.GetInt("TropheeBenou");
-                    tropheeNumber ++;
-                    PlayerPrefs.SetInt("TropheeBenou", tropheeNumber);
+                    int tropheeBenou = PlayerPrefs.GetInt("TropheeBenou");
+                    tropheeBenou ++;
+                    PlayerPrefs.SetInt("TropheeBenou", tropheeBenou);
                 }
 
                 if (GameManager.Instance.levelNumber == 25)
@@ -692,7 +692,7 @@ public class TropheeManager : Singleton<TropheeManager>
 
                 if (GameManager.Instance != null)
                 {
-                    // Trophy 7 is flagged when level 16 is played with character level 11.
+                    // Trophy 7 is flagged when level 16 is played with character 11.
                     if (GameManager.Instance.levelNumber == 16 && PlayerPrefs.GetInt("CharacterLevel") == 11)
                     {
                         PlayerPrefs.SetString("TropheeGaspard", "OK");
